@@ -73,7 +73,12 @@ namespace Quest.Schema.Common.Snapshot.ScriptProcessing
                         {
                             continue;
                         }
-                        _table = _table.Clone();
+                        DataTable _schema = _table;
+                        _table = new DataTable();
+                        foreach (DataRow _column in _schema.Rows)
+                        {
+                            _table.Columns.Add((String)_column["ColumnName"], (Type)_column["DataType"]);
+                        }
                         _table.TableName = _reader.ScriptInfo.Name;
                         Object[] values = new Object[_table.Columns.Count];
                         while (_reader.Read())
@@ -82,7 +87,7 @@ namespace Quest.Schema.Common.Snapshot.ScriptProcessing
                             {
                                 values[i] = _reader.GetValue(i);
                             }
-                            _table.Rows.Add(_reader.GetValues(values));
+                            _table.Rows.Add(values);
                         }
                         _table.AcceptChanges();
                     }

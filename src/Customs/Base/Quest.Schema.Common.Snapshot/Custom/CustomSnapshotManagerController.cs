@@ -1,3 +1,4 @@
+using Quest.Schema.Common.Interfaces;
 using Quest.Schema.Common.Interfaces.Scripts;
 using Quest.Schema.Common.Interfaces.Snapshot.Data.Structure;
 using Quest.Schema.Common.Snapshot.Custom.Infos;

@@ -1,0 +1,1 @@
+SELECT name FROM sys_missing_catalog

@@ -1,0 +1,1 @@
+SELECT schema_id, name FROM sys_schemas ORDER BY schema_id

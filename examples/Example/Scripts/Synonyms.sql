@@ -1,0 +1,1 @@
+SELECT name, base_object FROM sys_synonyms ORDER BY name
