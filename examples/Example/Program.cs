@@ -132,7 +132,7 @@ namespace Example
                 var generator = (PartlyLoadScriptGenerator)context.GetPartlyLoadScriptGenerator(New);
                 generator.Initialize(PartialLoadObjects());
                 Console.WriteLine("MaxLoadScriptLength {0}:", maxLength);
-                foreach (var script in generator.GetScripts().Where(s => s.Key == ExampleScripts.Tables || s.Key == ExampleScripts.Columns))
+                foreach (var script in generator.GetScripts().Where(s => !generator.ScriptSet.GetObject(s.Key).IsAlwaysLoaded))
                 {
                     Console.WriteLine("-- {0}: {1} script(s)\n{2}", script.Key.Name, script.Value.Count, string.Join("\n--\n", script.Value));
                 }
