@@ -5,36 +5,16 @@ namespace Quest.Schema.Common.Interfaces.Options
     /// </summary>
     public abstract class Option
     {
-        #region Fields
-
-        private readonly string m_name;
-
         private readonly string m_group;
 
-        #endregion
-
-        #region Constructors
-
-        protected Option(string name, string group)
+        protected Option(string group)
         {
-            m_name = name;
             m_group = group;
-        }
-
-        #endregion
-
-        #region Properties
-
-        public string Name
-        {
-            get { return m_name; }
         }
 
         public string Group
         {
             get { return m_group; }
         }
-
-        #endregion
     }
 }

@@ -7,8 +7,8 @@ namespace Quest.Schema.Common.Interfaces.Options
     {
         private readonly T m_defaultValue;
 
-        public Option(string name, string group, T defaultValue)
-            : base(name, group)
+        public Option(string group, T defaultValue)
+            : base(group)
         {
             m_defaultValue = defaultValue;
         }
