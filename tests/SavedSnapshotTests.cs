@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Example;
+using Quest.Schema.Common.Interfaces.Options;
 using Quest.Schema.Common.Interfaces.Snapshot;
 using Quest.Shared;
 using Quest.Shared.Data;
@@ -30,11 +31,18 @@ namespace Tests
         public void SavedSnapshotOpensFromPathStreamAndBytes()
         {
             var manager = new ExampleSnapshotManager();
-            SchemaSnapshot loaded = manager.Create(null, Catalogue.Create("tests-saved", 13), null);
+            var metadata = new OptionsStorage(ExamplePlatform.Platform, OptionGroups.Snapshot.Header, OptionGroups.Snapshot.Load);
+            metadata.Set(CommonOptions.Snapshot.Header.LoadType, SnapshotLoadTypes.Partly);
+            metadata.Set(CommonOptions.Snapshot.Load.GranularLoadObjects, Program.PartialLoadObjects());
+            SchemaSnapshot loaded = manager.Create(null, Catalogue.Create("tests-saved", 13), metadata);
             string path = Save(loaded, "tests-saved.xml");
             SchemaSnapshotPlatform platform;
 
             Assert.Equal(Program.Counts(loaded), Program.Counts(manager.Create(path)));
+            OptionsStorage reopened = manager.Create(path).Metadata;
+            Assert.Equal(SnapshotLoadTypes.Partly, reopened.Get(CommonOptions.Snapshot.Header.LoadType));
+            Assert.Equal(13, reopened.Get(ExampleLoaderContext.ServerVersionOption));
+            Assert.Equal(loaded.Metadata.Get(CommonOptions.Snapshot.Header.DataCreated), reopened.Get(CommonOptions.Snapshot.Header.DataCreated));
             using (Stream file = File.OpenRead(path))
             {
                 Assert.Equal(Program.Counts(loaded), Program.Counts(manager.Create(file)));

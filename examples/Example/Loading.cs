@@ -18,7 +18,7 @@ namespace Example
     /// </summary>
     public sealed class ExampleLoaderContext : SnapshotLoaderContext
     {
-        public static readonly Option<int> ServerVersionOption = new Option<int>(OptionGroups.Snapshot.Header, 0);
+        public static readonly Option<int> ServerVersionOption = new Option<int>("ServerVersion", OptionGroups.Snapshot.Header, 0);
 
         private readonly HeaderScriptSetGenerator<ServerVersion> m_header = ExampleScripts.CreateHeaderGenerator();
 

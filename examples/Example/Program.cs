@@ -33,9 +33,8 @@ namespace Example
             DescribeAGStorage();
             IScriptRunner runner = Catalogue.Create("example", New.Major);
             RunScripts(runner);
-            SchemaSnapshot snapshot = LoadFull(runner);
-            LoadPartly(runner);
-            OpenSaved(snapshot);
+            LoadFull(runner);
+            OpenSaved(LoadPartly(runner));
             LoadSeveral(runner);
             BuildCustom();
         }
@@ -107,7 +106,7 @@ namespace Example
             }
         }
 
-        private static SchemaSnapshot LoadFull(IScriptRunner runner)
+        private static void LoadFull(IScriptRunner runner)
         {
             Console.WriteLine("\n== J3: full snapshot load");
             var manager = new ExampleSnapshotManager();
@@ -116,12 +115,12 @@ namespace Example
             SchemaSnapshot snapshot = manager.Create(progress, runner, null);
             Print(snapshot);
             Console.WriteLine("progress: " + string.Join(" ", progress.Percents) + "%");
-            return snapshot;
         }
 
-        private static void LoadPartly(IScriptRunner runner)
+        private static SchemaSnapshot LoadPartly(IScriptRunner runner)
         {
             Console.WriteLine("\n== J4: partial load");
+            SchemaSnapshot snapshot = null;
             foreach (int maxLength in new[] { 0, 400 })
             {
                 ExamplePlatform.Register(maxLength);
@@ -136,9 +135,11 @@ namespace Example
                 {
                     Console.WriteLine("-- {0}: {1} script(s)\n{2}", script.Key.Name, script.Value.Count, string.Join("\n--\n", script.Value));
                 }
-                Print(new ExampleSnapshotManager().Create(null, runner, metadata));
+                snapshot = new ExampleSnapshotManager().Create(null, runner, metadata);
+                Print(snapshot);
             }
             ExamplePlatform.Register(0);
+            return snapshot;
         }
 
         /// <summary>
@@ -173,12 +174,12 @@ namespace Example
                 snapshot.Save(file);
             }
             var manager = new ExampleSnapshotManager();
-            Console.WriteLine("from path:   " + Counts(manager.Create(path)));
+            Console.WriteLine("from path:   " + Reopened(manager.Create(path)));
             using (Stream file = File.OpenRead(path))
             {
-                Console.WriteLine("from stream: " + Counts(manager.Create(file)));
+                Console.WriteLine("from stream: " + Reopened(manager.Create(file)));
             }
-            Console.WriteLine("from bytes:  " + Counts(manager.Create(null, File.ReadAllBytes(path))));
+            Console.WriteLine("from bytes:  " + Reopened(manager.Create(null, File.ReadAllBytes(path))));
             string text = Path.Combine(Path.GetTempPath(), "example-text.txt");
             File.WriteAllText(text, "not a snapshot");
             SchemaSnapshotPlatform platform;
@@ -246,6 +247,13 @@ namespace Example
         {
             return "(" + string.Join(", ", table.Columns.Cast<DataColumn>().Select(c => c.ColumnName)) + ") "
                 + string.Join(" ", table.Rows.Cast<DataRow>().Select(r => "[" + string.Join(",", r.ItemArray) + "]"));
+        }
+
+        private static string Reopened(SchemaSnapshot snapshot)
+        {
+            OptionsStorage metadata = snapshot.Metadata;
+            return string.Format("{0}; LoadType {1}, CreatedBy {2}, server version {3}", Counts(snapshot), metadata.Get(CommonOptions.Snapshot.Header.LoadType),
+                metadata.Get(CommonOptions.Snapshot.Header.CreatedBy), metadata.Get(ExampleLoaderContext.ServerVersionOption));
         }
 
         public static string Counts(SchemaSnapshot snapshot)

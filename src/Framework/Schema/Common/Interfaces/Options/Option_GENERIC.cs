@@ -7,8 +7,8 @@ namespace Quest.Schema.Common.Interfaces.Options
     {
         private readonly T m_defaultValue;
 
-        public Option(string group, T defaultValue)
-            : base(group)
+        public Option(string name, string group, T defaultValue)
+            : base(name, group)
         {
             m_defaultValue = defaultValue;
         }

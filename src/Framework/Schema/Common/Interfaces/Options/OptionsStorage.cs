@@ -1,4 +1,8 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
 using Quest.Shared;
 
 namespace Quest.Schema.Common.Interfaces.Options
@@ -15,6 +19,8 @@ namespace Quest.Schema.Common.Interfaces.Options
         private readonly HashSet<string> m_groups;
 
         private readonly Dictionary<Option, object> m_values = new Dictionary<Option, object>();
+
+        private IDictionary m_savedValues = new Hashtable();
 
         #endregion
 
@@ -38,10 +44,18 @@ namespace Quest.Schema.Common.Interfaces.Options
 
         #region Methods
 
+        /// <summary>
+        /// Gets the value set for <paramref name="option"/>, else the one read from a saved snapshot, else its default.
+        /// </summary>
         public T Get<T>(Option<T> option)
         {
             object value;
-            return m_values.TryGetValue(option, out value) ? (T)value : option.DefaultValue;
+            if (m_values.TryGetValue(option, out value))
+            {
+                return (T)value;
+            }
+            var text = m_savedValues[option.Name] as string;
+            return ReferenceEquals(text, null) ? option.DefaultValue : (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text);
         }
 
         public void Set<T>(Option<T> option, T value)
@@ -65,6 +79,29 @@ namespace Quest.Schema.Common.Interfaces.Options
                     m_values[pair.Key] = pair.Value;
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes the values set for the options of <paramref name="group"/> into <paramref name="properties"/>, as texts by the options' names.
+        /// </summary>
+        internal void Save(IDictionary properties, string group)
+        {
+            foreach (KeyValuePair<Option, object> pair in m_values)
+            {
+                if (pair.Key.Group == group && !ReferenceEquals(pair.Value, null))
+                {
+                    properties[pair.Key.Name] = pair.Value is DateTime ? ((DateTime)pair.Value).ToString("o", CultureInfo.InvariantCulture)
+                        : TypeDescriptor.GetConverter(pair.Value).ConvertToInvariantString(pair.Value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the values that <see cref="Save"/> wrote; <see cref="Get"/> gives them for the options not set.
+        /// </summary>
+        internal void Read(IDictionary properties)
+        {
+            m_savedValues = properties;
         }
 
         #endregion

@@ -13,11 +13,11 @@ namespace Quest.Schema.Common.Interfaces.Snapshot
         {
             public static class Header
             {
-                public static readonly Option<DateTime> DataCreated = new Option<DateTime>(OptionGroups.Snapshot.Header, DateTime.MinValue);
+                public static readonly Option<DateTime> DataCreated = new Option<DateTime>("DataCreated", OptionGroups.Snapshot.Header, DateTime.MinValue);
 
-                public static readonly Option<string> CreatedBy = new Option<string>(OptionGroups.Snapshot.Header, null);
+                public static readonly Option<string> CreatedBy = new Option<string>("CreatedBy", OptionGroups.Snapshot.Header, null);
 
-                public static readonly Option<SnapshotLoadTypes> LoadType = new Option<SnapshotLoadTypes>(OptionGroups.Snapshot.Header, SnapshotLoadTypes.Full);
+                public static readonly Option<SnapshotLoadTypes> LoadType = new Option<SnapshotLoadTypes>("LoadType", OptionGroups.Snapshot.Header, SnapshotLoadTypes.Full);
             }
 
             public static class Load
@@ -25,7 +25,7 @@ namespace Quest.Schema.Common.Interfaces.Snapshot
                 /// <summary>
                 /// The objects that a <see cref="SnapshotLoadTypes.Partly"/> load reads.
                 /// </summary>
-                public static readonly Option<IEnumerable<GranularLoadSearchObj>> GranularLoadObjects = new Option<IEnumerable<GranularLoadSearchObj>>(OptionGroups.Snapshot.Load, new GranularLoadSearchObj[0]);
+                public static readonly Option<IEnumerable<GranularLoadSearchObj>> GranularLoadObjects = new Option<IEnumerable<GranularLoadSearchObj>>("GranularLoadObjects", OptionGroups.Snapshot.Load, new GranularLoadSearchObj[0]);
             }
         }
     }

@@ -9,7 +9,7 @@ namespace Quest.Schema.Common.Interfaces.Snapshot
 {
     /// <summary>
     /// A snapshot of a database's schema: its tables and its metadata.
-    /// A saved snapshot is its DataSet written as XML with its schema, carrying its platform.
+    /// A saved snapshot is its DataSet written as XML with its schema, carrying its platform and its header metadata.
     /// </summary>
     public sealed class SchemaSnapshot
     {
@@ -74,7 +74,9 @@ namespace Quest.Schema.Common.Interfaces.Snapshot
         {
             var data = new DataSet();
             data.ReadXml(stream, XmlReadMode.ReadSchema);
-            return new SchemaSnapshot(data, ReadPlatform(data));
+            var snapshot = new SchemaSnapshot(data, ReadPlatform(data));
+            snapshot.m_metadata.Read(data.ExtendedProperties);
+            return snapshot;
         }
 
         /// <summary>
@@ -93,6 +95,7 @@ namespace Quest.Schema.Common.Interfaces.Snapshot
         /// </summary>
         public void Save(Stream stream)
         {
+            m_metadata.Save(m_data.ExtendedProperties, OptionGroups.Snapshot.Header);
             m_data.WriteXml(stream, XmlWriteMode.WriteSchema);
         }
 
