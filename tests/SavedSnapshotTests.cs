@@ -17,6 +17,11 @@ namespace Tests
     /// </summary>
     public class SavedSnapshotTests
     {
+        public SavedSnapshotTests()
+        {
+            ExamplePlatform.Register(0);
+        }
+
         private static string Save(SchemaSnapshot snapshot, string name)
         {
             string path = Path.Combine(Path.GetTempPath(), name);
