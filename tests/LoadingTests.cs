@@ -30,6 +30,7 @@ namespace Tests
             Dictionary<string, DataTable> tables = processor.GetDataTables(generator).ToDictionary(t => t.Key.Name, t => t.Value);
 
             Assert.Equal(new[] { "Schemas", "Tables", "Columns", "Views", "ObjectCounts", "Synonyms" }, tables.Keys);
+            Assert.Equal(2, tables["Schemas"].Rows.Count);
             Assert.Equal(new object[] { 2L, "dbo", "OrderLines" }, tables["Tables"].Rows[1].ItemArray);
             Assert.Equal(new object[] { "U", 5L }, tables["ObjectCounts"].Rows[0].ItemArray);
         }

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace Quest.Schema.Common.Scripts.ScriptFormatter
@@ -9,12 +8,12 @@ namespace Quest.Schema.Common.Scripts.ScriptFormatter
     public static class ScriptParseHelper
     {
         /// <summary>
-        /// Splits a script into its batches, on the lines holding only <c>GO</c>.
+        /// Splits a script into its batches, on the lines holding only <c>GO</c>; empty batches are kept,
+        /// so that a script whose last line is <c>GO</c> still gives more than one batch.
         /// </summary>
         public static string[] SplitByDelemiter(string script)
         {
-            return Regex.Split(script, @"^[ \t]*GO[ \t]*\r?$", RegexOptions.Multiline | RegexOptions.IgnoreCase)
-                .Where(batch => batch.Trim().Length > 0).ToArray();
+            return Regex.Split(script, @"^[ \t]*GO[ \t]*\r?$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
         }
     }
 }
