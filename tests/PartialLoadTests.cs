@@ -31,12 +31,17 @@ namespace Tests
             ExamplePlatform.Register(0);
         }
 
-        private static Dictionary<string, DataTable> LoadPartly(string database)
+        internal static OptionsStorage PartlyMetadata()
         {
             var metadata = new OptionsStorage(ExamplePlatform.Platform, OptionGroups.Snapshot.Header, OptionGroups.Snapshot.Load);
             metadata.Set(CommonOptions.Snapshot.Header.LoadType, SnapshotLoadTypes.Partly);
             metadata.Set(CommonOptions.Snapshot.Load.GranularLoadObjects, Program.PartialLoadObjects());
-            SchemaSnapshot snapshot = new ExampleSnapshotManager().Create(null, Catalogue.Create(database, New.Major), metadata);
+            return metadata;
+        }
+
+        private static Dictionary<string, DataTable> LoadPartly(string database)
+        {
+            SchemaSnapshot snapshot = new ExampleSnapshotManager().Create(null, Catalogue.Create(database, New.Major), PartlyMetadata());
             return snapshot.Data.Tables.Cast<DataTable>().ToDictionary(t => t.TableName);
         }
 

@@ -36,10 +36,7 @@ namespace Tests
         public void SavedSnapshotOpensFromPathStreamAndBytes()
         {
             var manager = new ExampleSnapshotManager();
-            var metadata = new OptionsStorage(ExamplePlatform.Platform, OptionGroups.Snapshot.Header, OptionGroups.Snapshot.Load);
-            metadata.Set(CommonOptions.Snapshot.Header.LoadType, SnapshotLoadTypes.Partly);
-            metadata.Set(CommonOptions.Snapshot.Load.GranularLoadObjects, Program.PartialLoadObjects());
-            SchemaSnapshot loaded = manager.Create(null, Catalogue.Create("tests-saved", 13), metadata);
+            SchemaSnapshot loaded = manager.Create(null, Catalogue.Create("tests-saved", 13), PartialLoadTests.PartlyMetadata());
             string path = Save(loaded, "tests-saved.xml");
             SchemaSnapshotPlatform platform;
 
