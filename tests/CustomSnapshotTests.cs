@@ -75,6 +75,18 @@ namespace Tests
             Assert.Contains("bare_column", error.Message);
         }
 
+        [Fact]
+        public void HookGetsThePreviousContextBeforeItIsDisposed()
+        {
+            var manager = new HookManager();
+            HookContext previous = manager.Context;
+
+            manager.GenerateSnapshot(new OptionsStorage(ExamplePlatform.Platform));
+
+            Assert.False(manager.DisposedInHook);
+            Assert.True(previous.Disposed);
+        }
+
         /// <summary>
         /// A manager whose controller declares a column without a value strategy.
         /// </summary>
@@ -92,7 +104,7 @@ namespace Tests
 
             public static void Initialize()
             {
-                InitializeController(new BareController());
+                InitializeController(new BareController<BareManager, BareContext>(true));
             }
         }
 
@@ -100,15 +112,27 @@ namespace Tests
         {
         }
 
-        private sealed class BareController : CustomSnapshotManagerController<ServerVersion, BareManager, ExampleFields, BareContext>
+        /// <summary>
+        /// Declares, where it is asked to, a table whose column has no value strategy.
+        /// </summary>
+        private sealed class BareController<TManager, TContext> : CustomSnapshotManagerController<ServerVersion, TManager, ExampleFields, TContext>
+            where TManager : CustomSnapshotManager<ServerVersion, TManager, ExampleFields, TContext>
+            where TContext : CustomTableContext<ServerVersion, TManager, ExampleFields, TContext>
         {
-            private static readonly CustomTableInfoDictionary<ServerVersion, BareManager, ExampleFields, BareContext> ms_dictionary =
-                new CustomTableInfoDictionary<ServerVersion, BareManager, ExampleFields, BareContext>("bare");
+            private static readonly CustomTableInfoDictionary<ServerVersion, TManager, ExampleFields, TContext> ms_dictionary =
+                new CustomTableInfoDictionary<ServerVersion, TManager, ExampleFields, TContext>("bare");
 
-            private static readonly ScriptInfo ms_table = new CustomTableInfo<object, ServerVersion, BareManager, ExampleFields, BareContext>(
+            private static readonly ScriptInfo ms_table = new CustomTableInfo<object, ServerVersion, TManager, ExampleFields, TContext>(
                 new ScriptInfo(300, "bare"), ms_dictionary, "bare").Index;
 
-            protected override CustomTableInfoDictionary<ServerVersion, BareManager, ExampleFields, BareContext> TableDictionary
+            private readonly bool m_withTable;
+
+            public BareController(bool withTable)
+            {
+                m_withTable = withTable;
+            }
+
+            protected override CustomTableInfoDictionary<ServerVersion, TManager, ExampleFields, TContext> TableDictionary
             {
                 get { return ms_dictionary; }
             }
@@ -118,30 +142,74 @@ namespace Tests
                 return new DataTable();
             }
 
-            protected override void FillScripts(CustomTableGenerator<ServerVersion, BareManager, ExampleFields, BareContext> generator)
+            protected override void FillScripts(CustomTableGenerator<ServerVersion, TManager, ExampleFields, TContext> generator)
             {
-                ((ICommonObjectContainer<ServerVersion, ScriptInfo>)generator).AddCommonObject(null, ms_table);
+                if (m_withTable)
+                {
+                    ((ICommonObjectContainer<ServerVersion, ScriptInfo>)generator).AddCommonObject(null, ms_table);
+                }
             }
 
-            protected override void FillFields(CustomTableGenerator<ServerVersion, BareManager, ExampleFields, BareContext> generator)
+            protected override void FillFields(CustomTableGenerator<ServerVersion, TManager, ExampleFields, TContext> generator)
             {
-                ((ISetGeneratorFiller<ScriptInfo, IColumnSetter<ServerVersion>>)generator).GetSetter(ms_table).SetValue(new FieldInfo<int>("bare_column"));
+                if (m_withTable)
+                {
+                    ((ISetGeneratorFiller<ScriptInfo, IColumnSetter<ServerVersion>>)generator).GetSetter(ms_table).SetValue(new FieldInfo<int>("bare_column"));
+                }
             }
 
-            protected override void FillFieldsOrder(CustomTableGenerator<ServerVersion, BareManager, ExampleFields, BareContext> generator)
-            {
-            }
-
-            protected override void FillGetValueStrategies(IGetColumnValueSetGenerator<ServerVersion, BareManager, ExampleFields, BareContext> generator)
-            {
-            }
-
-            protected override void FillBeforeAddRowEventStrategies(IBeforeAddRowEventSetGenerator<ServerVersion, BareManager, ExampleFields, BareContext> generator)
+            protected override void FillFieldsOrder(CustomTableGenerator<ServerVersion, TManager, ExampleFields, TContext> generator)
             {
             }
 
-            protected override void FillAfterAddRowEventStrategies(IAfterAddRowEventSetGenerator<ServerVersion, BareManager, ExampleFields, BareContext> generator)
+            protected override void FillGetValueStrategies(IGetColumnValueSetGenerator<ServerVersion, TManager, ExampleFields, TContext> generator)
             {
+            }
+
+            protected override void FillBeforeAddRowEventStrategies(IBeforeAddRowEventSetGenerator<ServerVersion, TManager, ExampleFields, TContext> generator)
+            {
+            }
+
+            protected override void FillAfterAddRowEventStrategies(IAfterAddRowEventSetGenerator<ServerVersion, TManager, ExampleFields, TContext> generator)
+            {
+            }
+        }
+
+        /// <summary>
+        /// A manager of no tables whose context is disposable and whose hook looks at the context it gets.
+        /// </summary>
+        private sealed class HookManager : CustomSnapshotManager<ServerVersion, HookManager, ExampleFields, HookContext>
+        {
+            public bool DisposedInHook;
+
+            static HookManager()
+            {
+                InitializeController(new BareController<HookManager, HookContext>(false));
+            }
+
+            public HookManager()
+                : base(new ServerVersion(13), () => new HookContext())
+            {
+            }
+
+            protected override ProviderPlatforms Platform
+            {
+                get { return ExamplePlatform.Platform; }
+            }
+
+            protected override void AfterSnapshotGenerated(SchemaSnapshot snapshot, HookContext convertContext)
+            {
+                DisposedInHook = convertContext.Disposed;
+            }
+        }
+
+        private sealed class HookContext : CustomTableContext<ServerVersion, HookManager, ExampleFields, HookContext>, IDisposable
+        {
+            public bool Disposed;
+
+            public void Dispose()
+            {
+                Disposed = true;
             }
         }
     }

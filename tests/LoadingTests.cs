@@ -46,6 +46,19 @@ namespace Tests
         }
 
         [Fact]
+        public void IgnorableScriptFailingOnARowIsLeftOutAndClosed()
+        {
+            var runner = Catalogue.Create("tests-ignored", New.Major, "CREATE VIEW sys_missing_catalog AS SELECT 1 AS name UNION ALL SELECT 'x';");
+            runner.OpenConnection();
+
+            var tables = new ScriptProcessor(runner).GetDataTables(new ExampleLoaderContext().GetFullLoadScriptGenerator(New)).ToList();
+
+            Assert.DoesNotContain(tables, t => t.Key == ExampleScripts.Broken);
+            runner.ExecuteDataAdapter("DROP TABLE sys_objects"); // SQLite drops no table while a reader is open
+            runner.CloseConnection();
+        }
+
+        [Fact]
         public void DataSetsTakeEveryResultOfAScript()
         {
             var processor = new ScriptProcessor(Catalogue.Create("tests-sets", New.Major));

@@ -86,6 +86,10 @@ namespace Tests
 
             Assert.Equal("SELECT a, (SELECT max(b) FROM u WHERE u.a = t.a) AS m, 'from', c\nFROM t\nJOIN v ON v.a = t.a\nWHERE (x = 1 OR y = 2) AND z = 3\nORDER BY a",
                 formatter.GetScript());
+
+            formatter.ReadFromString("SELECT a FROM t UNION SELECT b FROM u WHERE x = 1");
+            formatter.Where.AddSubPart(new WhereScriptPart<string> { MainPart = "z = 3" });
+            Assert.Equal("SELECT a\nFROM t\nWHERE z = 3\nUNION SELECT b FROM u WHERE x = 1", formatter.GetScript());
         }
 
         [Fact]
@@ -98,6 +102,10 @@ namespace Tests
             Assert.Equal("(o.name LIKE 'Cust%')", like.AsString());
             Assert.True(like.Execute(Program.Named(NameTypes.Equal, "any", ObjectTypes.Table, "Customers").Levels));
             Assert.False(like.Execute(Program.Named(NameTypes.Equal, "any", ObjectTypes.Table, "Orders").Levels));
+            Assert.False(like.Execute(Program.Named(NameTypes.Equal, "any", ObjectTypes.Table, "MyCustomers").Levels));
+            Assert.Equal("o.name LIKE 'Cust%'".Length, like.OutputStringLength());
+            Expression<SearchLevels> bracket = ExampleGranularExpressions.SchemaObject(Program.Named(NameTypes.Like, "sales", ObjectTypes.Table, "Cust(%").Levels, new[] { NameTypes.Equal, NameTypes.Like });
+            Assert.True(bracket.Execute(Program.Named(NameTypes.Equal, "sales", ObjectTypes.Table, "Cust(1)").Levels));
         }
 
         [Fact]
@@ -127,6 +135,12 @@ namespace Tests
             Assert.False(or.Execute(table));
             Assert.False(and.Execute(table));
             Assert.True(new MultiExpression<SearchLevels>(MultiExpressionType.Or, b, a).Execute(table));
+
+            var onlyShared = new MultiExpression<SearchLevels>(MultiExpressionType.And,
+                new MultiExpression<SearchLevels>(MultiExpressionType.Or, a, b), new MultiExpression<SearchLevels>(MultiExpressionType.Or, a));
+            onlyShared.Optimize();
+            Assert.Equal("a", onlyShared.AsString());
+            Assert.False(onlyShared.Execute(new SearchLevels<int>(new SearchLevel<int>(1, ObjectTypes.View))));
         }
     }
 }

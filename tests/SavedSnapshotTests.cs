@@ -41,6 +41,7 @@ namespace Tests
             SchemaSnapshotPlatform platform;
 
             Assert.Equal(Program.Counts(loaded), Program.Counts(manager.Create(path)));
+            File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             OptionsStorage reopened = manager.Create(path).Metadata;
             Assert.Equal(SnapshotLoadTypes.Partly, reopened.Get(CommonOptions.Snapshot.Header.LoadType));
             Assert.Equal(13, reopened.Get(ExampleLoaderContext.ServerVersionOption));

@@ -99,6 +99,10 @@ namespace Quest.Schema.Common.Snapshot.ScriptProcessing
                         }
                         throw new SnapshotScriptException(String.Format("Script {0} failed. Error: {1}", _reader.ScriptInfo.Name, ex.Message), ex);
                     }
+                    finally
+                    {
+                        _reader.Close();
+                    }
                     yield return new KeyValuePair<ScriptInfo, DataTable>(_reader.ScriptInfo, _table);
                 }
             }

@@ -254,7 +254,8 @@ namespace Quest.Schema.Common.Snapshot.ScriptProcessing
                     expression.Items.RemoveAt(0);
                     if (expression.Items.Count == 0)
                     {
-                        continue;
+                        mixed.Items.RemoveAt(1);
+                        break;
                     }
                     otherItems.Add(expression);
                 }

@@ -46,7 +46,8 @@ namespace Quest.Schema.Common.Snapshot
 
         public SchemaSnapshot Create(string filePath, OptionsStorage compatibilityProperties)
         {
-            return Create(File.OpenRead(filePath), compatibilityProperties);
+            using (Stream stream = File.OpenRead(filePath))
+                return Create(stream, compatibilityProperties);
         }
 
         /// <summary>
@@ -65,12 +66,18 @@ namespace Quest.Schema.Common.Snapshot
             CallBack.InitCallBack(ref callback);
             string tempFile = Path.GetTempFileName();
             SchemaSnapshot res;
-            using (Stream stream = StreamHelper.ArrayToStreamAppend(binaryArray, File.Open(tempFile, FileMode.Open, FileAccess.ReadWrite)))
+            try
             {
-                stream.Position = 0;
-                res = Create(stream, metadata);
+                using (Stream stream = StreamHelper.ArrayToStreamAppend(binaryArray, File.Open(tempFile, FileMode.Open, FileAccess.ReadWrite)))
+                {
+                    stream.Position = 0;
+                    res = Create(stream, metadata);
+                }
             }
-            PathHelper.SafetyDeleteFile(tempFile);
+            finally
+            {
+                PathHelper.SafetyDeleteFile(tempFile);
+            }
             callback.EndProcess();
             return res;
         }

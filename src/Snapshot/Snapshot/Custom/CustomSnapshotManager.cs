@@ -116,8 +116,8 @@ namespace Quest.Schema.Common.Snapshot.Custom
                 filler.Add(null, table);
             }
             var prevContext = m_convertContext;
-            PrepareNextGeneration();
             AfterSnapshotGenerated(filler.Snapshot, prevContext);
+            PrepareNextGeneration();
             return filler.Snapshot;
         }
 

@@ -583,7 +583,7 @@ namespace Quest.Schema.Common.Snapshot.Descriptions
 						result.Add(new SimpleNameExpression(objLevel.Index, endLevelShift, placeHolder + "='" + objLevel.Index.Replace("'", "''") + "'"));
 						return;
 					case NameTypes.Like:
-						result.Add(new RegExNameExpression(objLevel.Index.Replace("%", ".*"), endLevelShift, placeHolder + " LIKE '" + objLevel.Index.Replace("'", "''") + "'"));
+						result.Add(new RegExNameExpression("^" + Regex.Escape(objLevel.Index).Replace("%", ".*") + "$", endLevelShift, placeHolder + " LIKE '" + objLevel.Index.Replace("'", "''") + "'"));
 						return;
 					default:
 						throw new System.ApplicationException("Wrong logical branch.");

@@ -74,6 +74,7 @@ namespace Quest.Shared.Processing.Threading
                     }
                 }
             });
+            m_cancel.Dispose();
             return new AllCompleteEventArgs<T>(failure);
         }
 

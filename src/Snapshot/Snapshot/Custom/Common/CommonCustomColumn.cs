@@ -53,7 +53,7 @@ namespace Quest.Schema.Common.Snapshot.Custom.Common
             var orderIndex = m_orderIndexes.GetFirstConcreteForDivisor(divisors);
             if (ReferenceEquals(getValueMethod, null))
             {
-                throw new System.ApplicationException(string.Format("Get value method doesn't exists for column {0} divisor {1}", Index.Name, divisors));
+                throw new System.ApplicationException(string.Format("Get value method doesn't exists for column {0} divisor {1}", Index.Name, string.Join(", ", divisors)));
             }
             concreteObj.SetValueMethod(getValueMethod);
             concreteObj.SetOrder(orderIndex);

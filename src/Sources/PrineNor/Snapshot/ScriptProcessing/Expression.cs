@@ -33,7 +33,7 @@ namespace Quest.Schema.Common.Snapshot.ScriptProcessing
 		/// <returns></returns>
 		public virtual int OutputStringLength()
 		{
-			return AsString().Length;
+			return (AsString() ?? string.Empty).Length;
 		}
 
 		/// <summary>

@@ -56,8 +56,8 @@ namespace Quest.Schema.Common.Scripts.ScriptFormatter
             {
                 throw new ArgumentException("Not a SELECT ... FROM script.", "script");
             }
-            int where = FindKeyword(script, from, "WHERE");
-            int tail = FindKeyword(script, Math.Max(from, where), "GROUP", "HAVING", "ORDER", "UNION");
+            int tail = FindKeyword(script, from, "GROUP", "HAVING", "ORDER", "UNION");
+            int where = FindKeyword(tail < 0 ? script : script.Substring(0, tail), from, "WHERE");
             int fromEnd = where >= 0 ? where : (tail >= 0 ? tail : script.Length);
             int whereEnd = tail >= 0 ? tail : script.Length;
             m_head = script.Substring(0, select);
