@@ -115,7 +115,6 @@ namespace Quest.Schema.Common.Snapshot
                 throw new ArgumentException("Can't read from stream. CanRead property is false.", "stream");
 
             CallBack.InitCallBack(ref callback);
-            CallBack.InitCallBack(ref callback);
             long startPosSaver = stream.Position;
             try
             {
@@ -140,9 +139,9 @@ namespace Quest.Schema.Common.Snapshot
         {
             CallBack.InitCallBack(ref callback);
 
-            SchemaSnapshotFiller snapshotFilter = SchemaSnapshot.CreateFiller(Platform, metadata);
+            SchemaSnapshotFiller snapshotFiller = SchemaSnapshot.CreateFiller(Platform, metadata);
             var loader = new SnapshotLoader(Platform, LoaderContext);
-            loader.Initialize(conn, snapshotFilter, metadata);
+            loader.Initialize(conn, snapshotFiller, metadata);
             loader.Run(callback);
 
             if (!loader.Success)
@@ -150,7 +149,7 @@ namespace Quest.Schema.Common.Snapshot
 
             if (callback.IsAborted)
                 return null;
-            return snapshotFilter.Snapshot;
+            return snapshotFiller.Snapshot;
         }
 
         public IDictionary<T, SchemaSnapshot> CreateInstances<T>(
@@ -168,9 +167,9 @@ namespace Quest.Schema.Common.Snapshot
             // группируем действия
             foreach (KeyValuePair<T, IScriptRunner> pair in conns)
             {
-                var snapshotFilter = SchemaSnapshot.CreateFiller(Platform, metadata);
+                var snapshotFiller = SchemaSnapshot.CreateFiller(Platform, metadata);
                 var loader = new SnapshotLoader(Platform, LoaderContext);
-                loader.Initialize(pair.Value, snapshotFilter, metadata);
+                loader.Initialize(pair.Value, snapshotFiller, metadata);
                 loaders.Add(pair.Key, loader);
                 pool.AddProcess(pair.Key, loader.Run);
             }
