@@ -115,8 +115,7 @@ namespace Quest.Schema.Common.Snapshot.Custom
             {
                 filler.Add(null, table);
             }
-            var prevContext = m_convertContext;
-            AfterSnapshotGenerated(filler.Snapshot, prevContext);
+            AfterSnapshotGenerated(filler.Snapshot, m_convertContext);
             PrepareNextGeneration();
             return filler.Snapshot;
         }

@@ -129,7 +129,7 @@ namespace Quest.Schema.Common.Snapshot.ScriptProcessing
                     {
                         if (expression.Execute(value))
                         {
-                            return true; ;
+                            return true;
                         }
                     }
                     return false;

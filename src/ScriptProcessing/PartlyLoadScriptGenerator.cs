@@ -87,7 +87,7 @@ namespace Quest.Schema.Common.Snapshot.ScriptProcessing
                 {
                     foreach (int typeIndex in type.Group.Indexes)
                     {
-                        SearchLevels newLevels = (SearchLevels)((ICloneable)searchObj.Levels).Clone();
+                        SearchLevels newLevels = (SearchLevels)searchObj.Levels.Clone();
                         newLevels.ChangeLastLevelTypeIndex(typeIndex);
                         granularSet.Add(new GranularLoadSearchObj(newLevels, searchObj.Types));
                     }

@@ -460,8 +460,7 @@ namespace Quest.Schema.Common.Snapshot.ScriptProcessing
             }
             try
             {
-                IEnumerable<KeyValuePair<ScriptInfo, List<String>>> _scripts = generator.GetScripts();
-                foreach (KeyValuePair<ScriptInfo, List<String>> _script in _scripts)
+                foreach (KeyValuePair<ScriptInfo, List<String>> _script in generator.GetScripts())
                 {
                     if (_script.Value.Count != 1)
                     {

@@ -19,7 +19,7 @@ namespace Quest.Schema.Common.Snapshot.AGFieldsStorage.Common
             m_orderIndexes = new CommonContentCollection<TDvsr, int>(this, true);
         }
 
-        Schema.Common.Snapshot.AGFieldsStorage.Concrete.IAGStorageColumn Base.ICommonObjectBase<TDvsr, FieldInfo, Concrete.IAGStorageColumn, NullContext>.GetConcreteObject(NullContext context, TDvsr[] divisors)
+        IAGStorageColumn ICommonObjectBase<TDvsr, FieldInfo, IAGStorageColumn, NullContext>.GetConcreteObject(NullContext context, TDvsr[] divisors)
         {
             return base.GetConcreteObject(context, divisors);
         }
@@ -28,9 +28,7 @@ namespace Quest.Schema.Common.Snapshot.AGFieldsStorage.Common
         {
             base.CustomInitialize(concreteObj, context, divisors);
 
-            int order = m_orderIndexes.GetFirstConcreteForDivisor(divisors);
-
-            concreteObj.SetOrder(order);
+            concreteObj.SetOrder(m_orderIndexes.GetFirstConcreteForDivisor(divisors));
         }
 
         public void SetOrder(int order)

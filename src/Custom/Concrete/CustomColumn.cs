@@ -91,7 +91,7 @@ namespace Quest.Schema.Common.Snapshot.Custom.Concrete
         protected override void AfterInitialize()
         {
             base.AfterInitialize();
-            m_typedInfo = (FieldInfo<T>)(object)Index;
+            m_typedInfo = (FieldInfo<T>)Index;
         }
     }
 }

@@ -17,16 +17,14 @@ namespace Quest.Schema.Common.Snapshot.Custom.Concrete
 	{
 		internal void AddRow(DataTable table, object context, TCommonContext convertContext)
 		{
-			bool eventResult = m_eventDecorator.BeforeAddRow(context, convertContext);
-			if (eventResult)
+			if (m_eventDecorator.BeforeAddRow(context, convertContext))
 			{
 				return;
 			}
 			List<object> row = new List<object>(table.Columns.Count);
 			for (int i = 0; i < m_columns.Count; i++)
 			{
-				ICustomColumn<TDvsr, TManager, TFieldIndexes, TCommonContext> customColumn = m_columns[i];
-				row.Add(customColumn.GetColumnValue(context, convertContext));
+				row.Add(m_columns[i].GetColumnValue(context, convertContext));
 			}
 			table.Rows.Add(row.ToArray());
 			m_eventDecorator.AfterAddRow(context, convertContext);
@@ -35,7 +33,7 @@ namespace Quest.Schema.Common.Snapshot.Custom.Concrete
 		internal void SetColumns(IList<ICustomColumn<TDvsr, TManager, TFieldIndexes, TCommonContext>> columns)
 		{
 			m_columns = new List<ICustomColumn<TDvsr, TManager, TFieldIndexes, TCommonContext>>(columns);
-			m_columns.Sort((ICustomColumn<TDvsr, TManager, TFieldIndexes, TCommonContext> one, ICustomColumn<TDvsr, TManager, TFieldIndexes, TCommonContext> other) => { return one.Order.CompareTo(other.Order); });
+			m_columns.Sort((one, other) => one.Order.CompareTo(other.Order));
 		}
 
 		internal void SetEvents(List<Delegate> beforeEvent, List<Delegate> afterEvent)
