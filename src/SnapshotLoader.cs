@@ -44,7 +44,7 @@ namespace Quest.Schema.Common.Snapshot
 
         #endregion
 
-        #region Public Constructures and destructor
+        #region Public Constructors
 
         public SnapshotLoader(ProviderPlatforms platform, SnapshotLoaderContext context)
         {

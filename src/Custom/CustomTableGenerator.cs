@@ -89,7 +89,7 @@ namespace Quest.Schema.Common.Snapshot.Custom
 
         #endregion
 
-        #region ISetGeneratorFiller2 Implementation
+        #region ISetGeneratorFiller Implementation (column order)
 
         IColumnOrderSetter<TDvsr> ISetGeneratorFiller<ScriptInfo, IColumnOrderSetter<TDvsr>>.GetSetter(ScriptInfo index)
         {

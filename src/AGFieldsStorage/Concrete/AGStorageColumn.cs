@@ -11,7 +11,7 @@ namespace Quest.Schema.Common.Snapshot.AGFieldsStorage.Concrete
     /// </summary>
     public sealed class AGStorageColumn : ConcreteObjectBase<FieldInfo>, IAGStorageColumn
     {
-        #region Public Property
+        #region Private Members
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private int m_order;

@@ -26,7 +26,7 @@ namespace Quest.Schema.Common.Snapshot.Custom.Common
             m_orderIndexes = new CommonContentCollection<TDvsr, int>(this, true);
         }
 
-        #region Movement of ICustomColumn
+        #region ICommonObjectBase Implementation
 
         ICustomColumn<TDvsr, TManager, TFieldIndexes, TCommonContext> ICommonObjectBase<TDvsr, FieldInfo, ICustomColumn<TDvsr, TManager, TFieldIndexes, TCommonContext>, NullContext>.GetConcreteObject(
             NullContext context, params TDvsr[] divisors)
