@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J7 (custom snapshots built from in-memory objects).
+    /// Custom snapshots built from in-memory objects.
     /// </summary>
     public class CustomSnapshotTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J1 (script declarations) and J8 (AG fields storage table).
+    /// Script declarations and the AG fields storage table.
     /// </summary>
     public class DeclarationTests
     {

@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J2 (running a generator's scripts) and J3 (full snapshot load).
+    /// Running a generator's scripts and the full snapshot load.
     /// </summary>
     public class LoadingTests
     {

@@ -15,7 +15,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J4 (partial load) and the expressions it rests on.
+    /// Partial load and the expressions it rests on.
     /// </summary>
     public class PartialLoadTests : IDisposable
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J6 (saved snapshots) and J5 (several databases at once).
+    /// Saved snapshots and loads of several databases at once.
     /// </summary>
     public class SavedSnapshotTests
     {

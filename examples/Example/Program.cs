@@ -19,7 +19,7 @@ using Quest.Shared.Processing;
 namespace Example
 {
     /// <summary>
-    /// Runs the jobs of the library (J1-J8) on data it makes, and prints what came back.
+    /// Runs the jobs of the library on data it makes, and prints what came back.
     /// </summary>
     public static class Program
     {
@@ -41,7 +41,7 @@ namespace Example
 
         private static void DeclareScripts()
         {
-            Console.WriteLine("== J1: scripts declared per server version");
+            Console.WriteLine("== scripts declared per server version");
             var headers = ExampleScripts.CreateHeaderGenerator();
             Console.WriteLine("header: " + headers.GetSet(New).GetObject(ExampleScripts.Version).GetScript().Trim());
             var generator = ExampleScripts.CreateLoadGenerator();
@@ -59,7 +59,7 @@ namespace Example
 
         private static void DescribeAGStorage()
         {
-            Console.WriteLine("\n== J8: AG fields storage table");
+            Console.WriteLine("\n== AG fields storage table");
             var generator = ExampleAGStorage.CreateGenerator();
             var serializer = new XmlSerializer(typeof(Table));
             foreach (ServerVersion version in new[] { Old, New })
@@ -80,7 +80,7 @@ namespace Example
 
         private static void RunScripts(IScriptRunner runner)
         {
-            Console.WriteLine("\n== J2: running the scripts of " + New);
+            Console.WriteLine("\n== running the scripts of " + New);
             var context = new ExampleLoaderContext();
             var processor = new ScriptProcessor(runner);
             ScriptGenerator generator = context.GetFullLoadScriptGenerator(New);
@@ -108,7 +108,7 @@ namespace Example
 
         private static void LoadFull(IScriptRunner runner)
         {
-            Console.WriteLine("\n== J3: full snapshot load");
+            Console.WriteLine("\n== full snapshot load");
             var manager = new ExampleSnapshotManager();
             manager.Context.IgnoredScripts.Add(ExampleScripts.ObjectCounts);
             var progress = new ProgressCallBack();
@@ -119,7 +119,7 @@ namespace Example
 
         private static SchemaSnapshot LoadPartly(IScriptRunner runner)
         {
-            Console.WriteLine("\n== J4: partial load");
+            Console.WriteLine("\n== partial load");
             SchemaSnapshot snapshot = null;
             foreach (int maxLength in new[] { 0, 400 })
             {
@@ -167,7 +167,7 @@ namespace Example
 
         private static void OpenSaved(SchemaSnapshot snapshot)
         {
-            Console.WriteLine("\n== J6: saved snapshots");
+            Console.WriteLine("\n== saved snapshots");
             string path = Path.Combine(Path.GetTempPath(), "example-snapshot.xml");
             using (Stream file = File.Create(path))
             {
@@ -196,7 +196,7 @@ namespace Example
 
         private static void LoadSeveral(IScriptRunner runner)
         {
-            Console.WriteLine("\n== J5: two databases at once");
+            Console.WriteLine("\n== two databases at once");
             var runners = new Dictionary<string, IScriptRunner>
             {
                 { "main", runner },
@@ -210,7 +210,7 @@ namespace Example
 
         private static void BuildCustom()
         {
-            Console.WriteLine("\n== J7: custom snapshots from in-memory objects");
+            Console.WriteLine("\n== custom snapshots from in-memory objects");
             foreach (ServerVersion version in new[] { Old, New })
             {
                 var manager = new ExampleCustomManager(version);
